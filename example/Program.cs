@@ -19,6 +19,17 @@ namespace Example
                 Console.WriteLine($"NyaronDefof.{field.Name} = {field.GetValue(null)}");
             }
             Console.WriteLine($"Storyteller {Find.Storyteller.def}, map {map.Size.x}x{map.Size.z}");
+
+            Console.WriteLine("\n== Lightbringer on an enemy beside two enemies and an ally");
+            Pawn caster = Pawn(10, 9, Colony, "Nr_Lightbringer");
+            Pawn[] pawns = { Pawn(10, 10, Enemies), Pawn(11, 11, Enemies), Pawn(9, 11, Enemies), Pawn(9, 10, Colony) };
+            caster.meleeVerbs.TryMeleeAttack(pawns[0]);
+            Print(pawns);
+            while (Count("ThunderStrike") > 0)
+            {
+                Tick(1);
+            }
+            Console.WriteLine($"Bolts gone at tick {Find.TickManager.TicksGame}");
         }
 
         private static void Print(params Thing[] things)
