@@ -30,6 +30,22 @@ namespace Example
                 Tick(1);
             }
             Console.WriteLine($"Bolts gone at tick {Find.TickManager.TicksGame}");
+
+            Console.WriteLine("\n== Upgrade kit on an Excellent, then a Legendary bow; item box");
+            Pawn user = Pawn(10, 30, Colony, "Nr_StalkerBow");
+            CompQuality quality = user.equipment.Primary.TryGetComp<CompQuality>();
+            foreach (QualityCategory start in new[] { QualityCategory.Excellent, QualityCategory.Legendary })
+            {
+                quality.SetQuality(start, ArtGenerationContext.Outsider);
+                Thing kit = Spawn("Nr_UpgradeKit", 10, 30);
+                kit.TryGetComp<CompUsable>().UsedBy(user);
+                Console.WriteLine($"{start} bow: {quality.Quality}; kit used up: {kit.Destroyed}");
+            }
+            Thing box = Spawn("Nr_ItemBox", 10, 30);
+            Thing[] before = map.spawnedThings.ToArray();
+            box.TryGetComp<CompUsable>().UsedBy(user);
+            Thing item = map.spawnedThings.Except(before).Single();
+            Console.WriteLine($"Box: {item.def} of quality {item.TryGetComp<CompQuality>()?.Quality} at {item.Position}");
         }
 
         private static void Print(params Thing[] things)
