@@ -46,6 +46,21 @@ namespace Example
             box.TryGetComp<CompUsable>().UsedBy(user);
             Thing item = map.spawnedThings.Except(before).Single();
             Console.WriteLine($"Box: {item.def} of quality {item.TryGetComp<CompQuality>()?.Quality} at {item.Position}");
+
+            Console.WriteLine("\n== Stalker bow at an enemy among seven allies and a colonist");
+            Pawn target = Pawn(30, 30, Enemies);
+            pawns = Enumerable.Range(0, 8).Select(i => Pawn(27 + i, 31, i < 7 ? Enemies : Colony)).ToArray();
+            // With this seed the roll lands the mark.
+            Rand.Seed = 2;
+            Fire(Pawn(22, 30, Colony, "Nr_StalkerBow"), target);
+            Hediff mark = target.health.hediffSet.hediffs.Single();
+            Console.WriteLine($"Hit: {target.HitPoints} hit points, {mark.def} at {mark.Severity}");
+            while (target.health.hediffSet.hediffs.Any())
+            {
+                Tick(1);
+            }
+            Console.WriteLine($"Burst at tick {Find.TickManager.TicksGame}:");
+            Print(pawns);
         }
 
         private static void Print(params Thing[] things)
