@@ -61,6 +61,20 @@ namespace Example
             }
             Console.WriteLine($"Burst at tick {Find.TickManager.TicksGame}:");
             Print(pawns);
+
+            Console.WriteLine("\n== Beam at an enemy 20 cells away");
+            Pawn gunner = Pawn(10, 45, Colony, "Nr_BeamRifle");
+            target = Pawn(30, 45, Enemies);
+            before = map.spawnedThings.ToArray();
+            Fire(gunner, target);
+            Console.WriteLine($"Line motes at {string.Join(" ", map.spawnedThings.Except(before).Select(t => t.Position))}");
+            Print(target);
+
+            Console.WriteLine("\n== Punisher at an enemy 8 cells away, a wall at 12");
+            target = Pawn(18, 40, Enemies);
+            Thing wall = Spawn("Wall", 22, 40);
+            Fire(Pawn(10, 40, Colony, "Nr_Punisher"), target);
+            Print(target, wall);
         }
 
         private static void Print(params Thing[] things)
