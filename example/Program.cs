@@ -75,6 +75,14 @@ namespace Example
             Thing wall = Spawn("Wall", 22, 40);
             Fire(Pawn(10, 40, Colony, "Nr_Punisher"), target);
             Print(target, wall);
+
+            Console.WriteLine("\n== Infestation on day 100");
+            Find.TickManager.TicksGame = 100 * GenDate.TicksPerDay;
+            IncidentParms parms = new IncidentParms { target = map };
+            IncidentWorker worker = DefDatabase<IncidentDef>.GetNamed("Nr_Infestation").Worker;
+            Console.WriteLine($"Can fire: {worker.CanFireNow(parms)}");
+            worker.TryExecute(parms);
+            Console.WriteLine($"Tunnels at {string.Join(" ", map.spawnedThings.Where(t => t.def == ThingDefOf.TunnelHiveSpawner).Select(t => t.Position))}");
         }
 
         private static void Print(params Thing[] things)
