@@ -1,6 +1,4 @@
-// Plays the game's part for the example and the tests: loads the stand-in's defs and the mod
-// folder, sets up a game and a map, spawns pawns, fires, and ticks, drawing every spawned thing
-// after each tick as a frame does.
+// Plays the game's part for the example and the tests.
 using System;
 using System.IO;
 using System.Linq;

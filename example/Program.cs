@@ -1,5 +1,4 @@
-// The start: through Host it plays the game's part, sets each job of the mod going the way the
-// game calls it, and prints what happened.
+// The start: sets each job of the mod going through Host and prints what happened.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -18,7 +17,6 @@ namespace Example
             {
                 Console.WriteLine($"NyaronDefof.{field.Name} = {field.GetValue(null)}");
             }
-            Console.WriteLine($"Storyteller {Find.Storyteller.def}, map {map.Size.x}x{map.Size.z}");
 
             Console.WriteLine("\n== Lightbringer on an enemy beside two enemies and an ally");
             Pawn caster = Pawn(10, 9, Colony, "Nr_Lightbringer");

@@ -60,7 +60,7 @@ namespace Nyaron
                 ResultThingDef = itemContainedUnique[Result];
             }
 
-            Thing RealResultThing = ThingMaker.MakeThing(ResultThingDef, null);
+            Thing RealResultThing = ThingMaker.MakeThing(ResultThingDef, ResultThingDef.MadeFromStuff ? itemContainedStuff : null);
             if(RealResultThing.TryGetComp<CompQuality>() != null)
             {
                 int min = 1;

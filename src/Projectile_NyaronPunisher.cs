@@ -31,8 +31,8 @@ namespace Nyaron
         }
         /// <summary>
         /// Walks the major axis starting 3 cells out. The minor axis advances through an integer
-        /// error term, as in Bresenham's line. The line stops after the first cell that cannot be
-        /// seen over.
+        /// error term, as in Bresenham's line, primed for that start and rounded to the nearest
+        /// cell. The line stops after the first cell that cannot be seen over.
         /// </summary>
         private void GenExplodeBeam()
         {
@@ -61,7 +61,7 @@ namespace Nyaron
                 int lengthY = (int)lengthX;
                 if (distanceOfZ == 0) lengthY = 45;
                 int initialNum = 3;
-                int z = 0, zCheck = 0;
+                int z = 0, zCheck = (initialNum - 1) * distanceOfZ + distanceOfX / 2;
                 bool explodeFlag = true;
                 for (int x = initialNum; x < lengthY; x++)
                 {
@@ -69,9 +69,8 @@ namespace Nyaron
                     if (explodeFlag)
                     {
                         zCheck += distanceOfZ;
-                        // For dx=10, dz=5: zCheck goes 5, 10, 15. z becomes 1 on the third step
-                        // and zCheck drops back to 5, so z rises every second step.
-                        if (zCheck > distanceOfX)
+                        // For dx=10, dz=5: zCheck starts at 15, so z is x/2, rounded down, at each step.
+                        while (zCheck > distanceOfX)
                         {
                             z++;
                             zCheck -= distanceOfX;
@@ -88,14 +87,14 @@ namespace Nyaron
                 int lengthY = (int)lengthZ;
                 if (distanceOfX == 0) lengthY = 45;
                 int initialNum = 3;
-                int x = 0, xCheck = 0;
+                int x = 0, xCheck = (initialNum - 1) * distanceOfX + distanceOfZ / 2;
                 bool explodeFlag = true;
                 for (int z = initialNum; z < lengthY; z++)
                 {
                     if (explodeFlag)
                     {
                         xCheck += distanceOfX;
-                        if (xCheck > distanceOfZ)
+                        while (xCheck > distanceOfZ)
                         {
                             x++;
                             xCheck -= distanceOfZ;

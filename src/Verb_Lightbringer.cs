@@ -20,8 +20,8 @@ namespace Nyaron
         {
             DamageWorker.DamageResult result = new DamageWorker.DamageResult();
             DamageInfo dinfo = new DamageInfo(this.verbProps.meleeDamageDef, (float)this.tool.power, 0f, -1f, this.CasterPawn, null, null, DamageInfo.SourceCategory.ThingOrUnknown, null);
-            // Reported damage is capped at the target's hit points: power 20 against 12 HP reports
-            // 12. Lightning damage is not counted here.
+            // A first figure, capped at the target's hit points; the main hit's own result below
+            // replaces it. Lightning damage is not counted.
             result.totalDamageDealt = Mathf.Min((float)target.Thing.HitPoints, dinfo.Amount);
 
 
@@ -72,7 +72,7 @@ namespace Nyaron
             }
 
             // The main target is hit last, with the same damage info as the lightning.
-            target.Thing.TakeDamage(dinfo);
+            result = target.Thing.TakeDamage(dinfo);
             return result;
         }
         /// <summary>

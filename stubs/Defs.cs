@@ -29,6 +29,7 @@ namespace Verse
         public List<VerbProperties> verbs = new List<VerbProperties>();
         public List<Tool> tools = new List<Tool>();
         public ProjectileProperties projectile;
+        public bool MadeFromStuff;
     }
 
     public enum ThingCategory

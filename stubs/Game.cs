@@ -1,5 +1,4 @@
-// Stands in for the game's session, map, clock, randomness, saving and output (Verse); the game
-// brings the real ones.
+// Stands in for the game's session, map and clock (Verse); the game brings the real ones.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,7 +54,7 @@ namespace Verse
         {
             Size = new IntVec3(sizeX, 1, sizeZ);
             fogGrid = new bool[sizeX, sizeZ];
-            mapPawns = new MapPawns { map = this };
+            mapPawns = new MapPawns();
         }
 
         public IEnumerable<IntVec3> AllCells => Enumerable.Range(0, Size.x * Size.z).Select(i => new IntVec3(i % Size.x, 0, i / Size.x));
@@ -63,9 +62,7 @@ namespace Verse
 
     public class MapPawns
     {
-        public Map map;
-
-        public List<Pawn> AllPawnsSpawned => map.spawnedThings.OfType<Pawn>().ToList();
+        public readonly List<Pawn> AllPawnsSpawned = new List<Pawn>();
     }
 
     public static class Rand

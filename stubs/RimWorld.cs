@@ -1,5 +1,4 @@
-// Stands in for the game's RimWorld namespace: factions, use effects, quality, bullets,
-// incidents and the storyteller; the game brings the real ones.
+// Stands in for the game's RimWorld namespace; the game brings the real ones.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,7 +50,7 @@ namespace RimWorld
         public bool HostileTo(Faction other) => hostiles.Contains(other);
     }
 
-    // Shows nothing: each message is printed and kept in Shown with what it looks at.
+    // Shows nothing: prints each message and keeps it in Shown.
     public static class Messages
     {
         public static readonly List<(string text, Thing lookTarget)> Shown = new List<(string, Thing)>();

@@ -1,5 +1,4 @@
-// Stands in for the game's things, pawns, hediffs, verbs and projectiles (Verse); the game brings
-// the real ones.
+// Stands in for the game's things (Verse); the game brings the real ones.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +25,7 @@ namespace Verse
         public Map Map;
         public int HitPoints = 100;
         public bool Destroyed;
+        public ThingDef Stuff;
 
         public Faction Faction { get; private set; }
 
@@ -53,6 +53,7 @@ namespace Verse
         public void DeSpawn()
         {
             Map.spawnedThings.Remove(this);
+            Map.mapPawns.AllPawnsSpawned.Remove(this as Pawn);
             Map = null;
         }
 
@@ -135,6 +136,7 @@ namespace Verse
         {
             Thing thing = (Thing)Activator.CreateInstance(def.thingClass);
             thing.def = def;
+            thing.Stuff = stuff;
             if (thing is ThingWithComps withComps)
             {
                 foreach (CompProperties props in def.comps)
@@ -156,6 +158,10 @@ namespace Verse
             newThing.Position = loc;
             newThing.Map = map;
             map.spawnedThings.Add(newThing);
+            if (newThing is Pawn pawn)
+            {
+                map.mapPawns.AllPawnsSpawned.Add(pawn);
+            }
             return newThing;
         }
     }
@@ -422,8 +428,7 @@ namespace Verse
             ExactPosition = origin;
         }
 
-        // Flies def.projectile.speed cells a tick; on arrival it hits the target if it still
-        // stands there, else a pawn on the cell, else nothing.
+        // Flies speed cells a tick, then hits the target if still there, else a pawn on its cell.
         public override void Tick()
         {
             base.Tick();

@@ -30,14 +30,14 @@ namespace Nyaron.Tests
         {
             NewGame();
             Pawn shooter = Pawn(15, 5, Colony, "Nr_Punisher");
-            Pawn onLine = Pawn(25, 8, Enemies);
+            Pawn target = Pawn(25, 10, Enemies);
 
-            Assert.True(Fire(shooter, Pawn(25, 10, Enemies)).Destroyed);
+            Assert.True(Fire(shooter, target).Destroyed);
 
-            // dx=10, dz=5: x runs 3..39, z rises every second step; cells past x=49 are off the map.
-            Assert.Equal(Enumerable.Range(3, 37).Select(x => new IntVec3(15 + x, 0, 5 + (x - 3) / 2)).Where(c => c.x < 50), Explosions());
+            // dx=10, dz=5: z is x/2 for x in 3..39; cells past x=49 are off the map.
+            Assert.Equal(Enumerable.Range(3, 37).Select(x => new IntVec3(15 + x, 0, 5 + x / 2)).Where(c => c.x < 50), Explosions());
             Assert.Equal(1, Find.TickManager.TicksGame);
-            Assert.Equal(new[] { 60, 100 }, new[] { onLine.HitPoints, shooter.HitPoints });
+            Assert.Equal(new[] { 60, 100 }, new[] { target.HitPoints, shooter.HitPoints });
 
             SoundStarter.Played.Clear();
             Thing wall = Spawn("Wall", 24, 30);

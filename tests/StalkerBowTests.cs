@@ -57,11 +57,13 @@ namespace Nyaron.Tests
             Pawn marked = Pawn(20, 20, Enemies);
             Pawn[] allies = Enumerable.Range(0, 7).Select(i => Pawn(17 + i, 21, Enemies)).ToArray();
             Pawn[] spared = { marked, Pawn(20, 19, Colony), Pawn(20, 27, Enemies) };
+            allies[0].HitPoints = 5;
             Mark(marked);
 
             Tick(120);
 
-            Assert.Equal(5, allies.Count(p => p.HitPoints == 95));
+            Assert.True(allies[0].Dead);
+            Assert.Equal(4, allies.Count(p => p.HitPoints == 95));
             Assert.All(spared, p => Assert.Equal(100, p.HitPoints));
             Assert.Equal(5, Count("Nr_Mote_Line"));
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using RimWorld;
 using Verse;
@@ -55,6 +56,12 @@ namespace Nyaron.Tests
             Thing item = Assert.Single(map.spawnedThings.Except(before));
             Assert.Contains(item.def.defName, new[] { "Nr_StalkerBow", "Nr_BeamRifle", "Nr_Punisher", "Nr_Lightbringer" });
             Assert.Equal(1f, item.Position.DistanceTo(user.Position));
+
+            ThingDef wood = new ThingDef();
+            List<ThingDef> clubs = new List<ThingDef> { new ThingDef { MadeFromStuff = true } };
+            box.TryGetComp<CompUseEffectGenerateItem>().props = new CompProperties_UseEffectGenerateItem { itemContainedNormal = clubs, itemContainedUnique = clubs, itemContainedStuff = wood };
+            box.TryGetComp<CompUsable>().UsedBy(user);
+            Assert.Same(wood, map.spawnedThings.Last().Stuff);
         }
     }
 }
