@@ -52,7 +52,7 @@ namespace Nyaron
                     // A pawn qualifies if it is alive, has health, is not hostile to the marked
                     // pawn's faction (or either has no faction), is not the marked pawn, is within
                     // Props.range, and passes targetingParameters.
-                    if (!pawn.Dead && pawn.health != null && (pawn.Faction == null || this.parent.pawn.Faction == null || !pawn.Faction.HostileTo(this.parent.pawn.Faction)) && pawn != this.parent.pawn && (float)pawn.Position.DistanceTo(this.parent.pawn.Position) <= this.Props.range && this.Props.targetingParameters.CanTarget(pawn))
+                    if (!pawn.Dead && pawn.health != null && (pawn.Faction == null || this.parent.pawn.Faction == null || !pawn.Faction.HostileTo(this.parent.pawn.Faction)) && pawn != this.parent.pawn && pawn.Position.DistanceTo(this.parent.pawn.Position) <= this.Props.range && this.Props.targetingParameters.CanTarget(pawn))
                     {
                         // The cap is checked before hitting, so at most 5 pawns are cut.
                         if (num <= 0)

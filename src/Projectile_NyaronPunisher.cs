@@ -181,7 +181,7 @@ namespace Nyaron
             // Out-of-bounds cells get no blast, but they do not stop the line.
             if (targetCell.InBounds(map))
             {
-                GenExplosion.DoExplosion(targetCell, map, explosionRadius, damageDef, instigator, damageAmount, armorPenetration, soundExplode, equipmentDef, def, null, postExplosionSpawnThingDef, postExplosionSpawnChance, postExplosionSpawnThingCount, null, base.def.projectile.applyDamageToExplosionCellsNeighbors, preExplosionSpawnThingDef, preExplosionSpawnChance, preExplosionSpawnThingCount, base.def.projectile.explosionChanceToStartFire, base.def.projectile.explosionDamageFalloff, new float?(origin.AngleToFlat(destination)));
+                GenExplosion.DoExplosion(targetCell, map, explosionRadius, damageDef, instigator, damageAmount, armorPenetration, soundExplode, equipmentDef, def, null, postExplosionSpawnThingDef, postExplosionSpawnChance, postExplosionSpawnThingCount, null, base.def.projectile.applyDamageToExplosionCellsNeighbors, preExplosionSpawnThingDef, preExplosionSpawnChance, preExplosionSpawnThingCount, base.def.projectile.explosionChanceToStartFire, base.def.projectile.explosionDamageFalloff, origin.AngleToFlat(destination));
             }
             return explodeFlag;
         }

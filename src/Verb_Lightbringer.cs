@@ -19,10 +19,10 @@ namespace Nyaron
         protected override DamageWorker.DamageResult ApplyMeleeDamageToTarget(LocalTargetInfo target)
         {
             DamageWorker.DamageResult result = new DamageWorker.DamageResult();
-            DamageInfo dinfo = new DamageInfo(this.verbProps.meleeDamageDef, (float)this.tool.power, 0f, -1f, this.CasterPawn, null, null, DamageInfo.SourceCategory.ThingOrUnknown, null);
+            DamageInfo dinfo = new DamageInfo(this.verbProps.meleeDamageDef, this.tool.power, 0f, -1f, this.CasterPawn, null, null, DamageInfo.SourceCategory.ThingOrUnknown, null);
             // A first figure, capped at the target's hit points; the main hit's own result below
             // replaces it. Lightning damage is not counted.
-            result.totalDamageDealt = Mathf.Min((float)target.Thing.HitPoints, dinfo.Amount);
+            result.totalDamageDealt = Mathf.Min(target.Thing.HitPoints, dinfo.Amount);
 
 
             if (this.CasterPawn.def.defName == "Alien_Nyaron")
@@ -58,7 +58,7 @@ namespace Nyaron
                             int strikeIndex = Rand.Range(0, pawnsLike.Count);
                             Pawn strikeAssistPawn = pawnsLike[strikeIndex];
 
-                            ThingWithComps thunderCloudCenter = (ThingWithComps)ThingMaker.MakeThing(NyaronDefof.ThunderStrike);
+                            Thing thunderCloudCenter = ThingMaker.MakeThing(NyaronDefof.ThunderStrike);
                             GenSpawn.Spawn(thunderCloudCenter, strikeAssistPawn.Position, strikeAssistPawn.Map);
 
                             MoteMaker.MakeStaticMote(strikeAssistPawn.Position, strikeAssistPawn.Map, NyaronDefof.Mote_Lightbringer);
