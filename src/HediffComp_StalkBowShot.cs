@@ -43,8 +43,7 @@ namespace Nyaron
             {
                 // A fresh mark starts at 0.51, so nothing fires until the severity drops below
                 // 0.5.
-                List<Pawn> allPawnsSpawned = null;
-                allPawnsSpawned = new List<Pawn>(this.parent.pawn.Map.mapPawns.AllPawnsSpawned);
+                List<Pawn> allPawnsSpawned = new List<Pawn>(this.parent.pawn.Map.mapPawns.AllPawnsSpawned);
                 int num = 5;
                 bool shouldPlaySound = false;
                 foreach (Pawn pawn in allPawnsSpawned)

@@ -36,7 +36,6 @@ namespace Nyaron
         /// </summary>
         private void GenExplodeBeam()
         {
-            Map map = base.Map;
             IntVec3 launchPosition = origin.ToIntVec3();
             IntVec3 destinationPosition = usedTarget.Cell;
             int distanceOfX = Math.Abs(launchPosition.x - destinationPosition.x);
@@ -118,27 +117,19 @@ namespace Nyaron
             IntVec3 launchPosition = origin.ToIntVec3();
             IntVec3 destinationPosition = usedTarget.Cell;
 
-            float explosionRadius;
-            explosionRadius = base.def.projectile.explosionRadius;
-            DamageDef damageDef;
-            damageDef = base.def.projectile.damageDef;
+            float explosionRadius = base.def.projectile.explosionRadius;
+            DamageDef damageDef = base.def.projectile.damageDef;
             Thing instigator = this.launcher;
             int damageAmount = base.DamageAmount;
             float armorPenetration = base.ArmorPenetration;
-            SoundDef soundExplode;
-            soundExplode = base.def.projectile.soundExplode;
+            SoundDef soundExplode = base.def.projectile.soundExplode;
             ThingDef equipmentDef = this.equipmentDef;
             ThingDef def = this.def;
-            ThingDef postExplosionSpawnThingDef;
-            postExplosionSpawnThingDef = base.def.projectile.postExplosionSpawnThingDef;
-            float postExplosionSpawnChance;
-            postExplosionSpawnChance = base.def.projectile.postExplosionSpawnChance;
-            int postExplosionSpawnThingCount;
-            postExplosionSpawnThingCount = base.def.projectile.postExplosionSpawnThingCount;
-            ThingDef preExplosionSpawnThingDef;
-            preExplosionSpawnThingDef = base.def.projectile.preExplosionSpawnThingDef;
-            float preExplosionSpawnChance;
-            preExplosionSpawnChance = base.def.projectile.preExplosionSpawnChance;
+            ThingDef postExplosionSpawnThingDef = base.def.projectile.postExplosionSpawnThingDef;
+            float postExplosionSpawnChance = base.def.projectile.postExplosionSpawnChance;
+            int postExplosionSpawnThingCount = base.def.projectile.postExplosionSpawnThingCount;
+            ThingDef preExplosionSpawnThingDef = base.def.projectile.preExplosionSpawnThingDef;
+            float preExplosionSpawnChance = base.def.projectile.preExplosionSpawnChance;
             int preExplosionSpawnThingCount = base.def.projectile.preExplosionSpawnThingCount;
 
             IntVec3 targetCell;

@@ -21,8 +21,7 @@ namespace Nyaron
             base.Impact(hitThing, blockedByShield);
             if (this.Def != null && hitThing != null && hitThing is Pawn pawn)
             {
-                float randomValue = Rand.Value;
-                if (randomValue > Def.HediffChance)
+                if (Rand.Value > Def.HediffChance)
                 {
                     var findHediff = pawn?.health?.hediffSet?.GetFirstHediffOfDef(Def.HediffToAdd, false);
                     if (findHediff == null)

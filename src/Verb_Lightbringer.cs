@@ -36,9 +36,7 @@ namespace Nyaron
                     for (int i = 0; i < 8; i++) 
                     {
                         IntVec3 cellNear = target.Cell + GenAdj.AdjacentCells[i];
-                        Pawn pawn = new Pawn();
-
-                        pawn = GetFirstPawnNotDeadOrDowned(cellNear, target.Thing.Map);
+                        Pawn pawn = GetFirstPawnNotDeadOrDowned(cellNear, target.Thing.Map);
                         // Factions are compared by reference, so a pawn without a faction counts
                         // as different from a caster that has one.
                         if (pawn != null && pawn.Faction != this.caster.Faction)
