@@ -51,9 +51,8 @@ namespace Nyaron
                 if (can_quality_up==true && usedBy.equipment.Primary.TryGetComp<CompQuality>() != null)
                 {
                     int my_q = (int)usedBy.equipment.Primary.TryGetComp<CompQuality>().Quality;
-                    // Quality is compared as its enum integer, and 6 is the top category.
-                    // Excellent (4) becomes Masterwork (5).
-                    if (my_q < 6)
+                    // Quality is compared as its enum integer, so Excellent (4) becomes Masterwork (5).
+                    if (my_q < (int)QualityCategory.Legendary)
                     {
                         my_q = my_q+1;
                         QualityCategory result = (QualityCategory) my_q;

@@ -74,7 +74,7 @@ namespace Nyaron
                 IntVec3 enterCell = FindDropPodLocation(map, validator);
                 // Count = threatScale × days / 40, truncated and capped at 8. At threatScale 1 and
                 // 100 days that gives 2 (2.5 truncated); on day 0 it gives 0.
-                Thing lookTarget = InfestationUtility.SpawnTunnels(Mathf.Min((int)(num * GenDate.DaysPassed / 40f), 8), map, true, true, null, enterCell, points);
+                Thing lookTarget = InfestationUtility.SpawnTunnels(Mathf.Min((int)(num * GenDate.DaysPassed / HivePointsHalf), 8), map, true, true, null, enterCell, points);
                 Messages.Message("Hive_Notice".Translate(), lookTarget, MessageTypeDefOf.NeutralEvent, true);
                 return true;
             }
