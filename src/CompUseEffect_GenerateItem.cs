@@ -50,14 +50,14 @@ namespace Nyaron
             {
                 int count = itemContainedNormal.Count;
                 // Each entry in the list is equally likely.
-                int Result = Rand.Range(0, count);
-                ResultThingDef = itemContainedNormal[Result];
+                int index = Rand.Range(0, count);
+                ResultThingDef = itemContainedNormal[index];
             }
             else
             {
                 int count = itemContainedUnique.Count;
-                int Result = Rand.Range(0, count);
-                ResultThingDef = itemContainedUnique[Result];
+                int index = Rand.Range(0, count);
+                ResultThingDef = itemContainedUnique[index];
             }
 
             Thing RealResultThing = ThingMaker.MakeThing(ResultThingDef, ResultThingDef.MadeFromStuff ? itemContainedStuff : null);

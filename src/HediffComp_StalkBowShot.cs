@@ -44,8 +44,8 @@ namespace Nyaron
                 // A fresh mark starts at 0.51, so nothing fires until the severity drops below
                 // 0.5.
                 List<Pawn> allPawnsSpawned = new List<Pawn>(this.parent.pawn.Map.mapPawns.AllPawnsSpawned);
-                int num = 5;
-                bool shouldPlaySound = false;
+                int cutsLeft = 5;
+                bool soundPlayed = false;
                 foreach (Pawn pawn in allPawnsSpawned)
                 {
                     // A pawn qualifies if it is alive, has health, is not hostile to the marked
@@ -54,19 +54,19 @@ namespace Nyaron
                     if (!pawn.Dead && pawn.health != null && (pawn.Faction == null || this.parent.pawn.Faction == null || !pawn.Faction.HostileTo(this.parent.pawn.Faction)) && pawn != this.parent.pawn && pawn.Position.DistanceTo(this.parent.pawn.Position) <= this.Props.range && this.Props.targetingParameters.CanTarget(pawn))
                     {
                         // The cap is checked before hitting, so at most 5 pawns are cut.
-                        if (num <= 0)
+                        if (cutsLeft <= 0)
                         {
                             break;
                         }
                         MoteMaker.MakeConnectingLine(this.parent.pawn.Position.ToVector3() + new Vector3(0.5f, 0f, 0.5f), pawn.Position.ToVector3() + new Vector3(0.5f, 0f, 0.5f), this.Props.moteConnecting, this.parent.pawn.Map, 1f);
                         // The sound plays once per burst, however many pawns are hit.
-                        if (!shouldPlaySound)
+                        if (!soundPlayed)
                         {
                             SoundDefOf.Execute_Cut.PlayOneShot(new TargetInfo(this.parent.pawn.Position, this.parent.pawn.Map));
-                            shouldPlaySound = true;
+                            soundPlayed = true;
                         }
                         pawn.TakeDamage(new DamageInfo(DamageDefOf.Cut, 5f, 0.1f, -1f, null, null, null, DamageInfo.SourceCategory.ThingOrUnknown, null));
-                        num--;
+                        cutsLeft--;
                     }
                 }
                 // Zeroing severity ends the mark. Left below 0.5, the burst would repeat every

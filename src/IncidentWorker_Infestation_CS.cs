@@ -51,14 +51,14 @@ namespace Nyaron
         {
             Map map = (Map)parms.target;
 
-            float num = Find.Storyteller.difficulty.threatScale;
+            float threatScale = Find.Storyteller.difficulty.threatScale;
 
             float? points = null;
-            ThingDef thing2 = ThingDefOf.Hive;
+            ThingDef hiveDef = ThingDefOf.Hive;
             {
                 Predicate<IntVec3> validator = delegate (IntVec3 loc)
                 {
-                    IntVec3 vec = thing2.size.RotatedBy(Rot4.North);
+                    IntVec3 vec = hiveDef.size.RotatedBy(Rot4.North);
                     CellRect cellRect = GenAdj.OccupiedRect(loc, Rot4.North, vec);
                     bool result;
                     if (loc.Fogged(map) || !cellRect.InBounds(map))
@@ -74,7 +74,7 @@ namespace Nyaron
                 IntVec3 enterCell = FindDropPodLocation(map, validator);
                 // Count = threatScale × days / 40, truncated and capped at 8. At threatScale 1 and
                 // 100 days that gives 2 (2.5 truncated); on day 0 it gives 0.
-                Thing lookTarget = InfestationUtility.SpawnTunnels(Mathf.Min((int)(num * GenDate.DaysPassed / HivePointsHalf), 8), map, true, true, null, enterCell, points);
+                Thing lookTarget = InfestationUtility.SpawnTunnels(Mathf.Min((int)(threatScale * GenDate.DaysPassed / HivePointsHalf), 8), map, true, true, null, enterCell, points);
                 Messages.Message("Hive_Notice".Translate(), lookTarget, MessageTypeDefOf.NeutralEvent, true);
                 return true;
             }

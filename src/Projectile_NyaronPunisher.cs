@@ -22,7 +22,7 @@ namespace Nyaron
         /// <summary>
         /// Makes sure the beam is generated only once.
         /// </summary>
-        private bool flag = true;
+        private bool beamPending = true;
         protected override void Impact(Thing hitThing, bool blockedByShield = false)
         {
         }
@@ -57,12 +57,12 @@ namespace Nyaron
                 // 45 cells projected onto the major axis. For dx=10, dz=5: cos(0.4636)≈0.894, so
                 // 45×0.894≈40.2 truncates to 40, and x runs 3..39.
                 double lengthX = 45 * Math.Cos(launchAngle);
-                int lengthY = (int)lengthX;
-                if (distanceOfZ == 0) lengthY = 45;
+                int length = (int)lengthX;
+                if (distanceOfZ == 0) length = 45;
                 int initialNum = 3;
                 int z = 0, zCheck = (initialNum - 1) * distanceOfZ + distanceOfX / 2;
                 bool explodeFlag = true;
-                for (int x = initialNum; x < lengthY; x++)
+                for (int x = initialNum; x < length; x++)
                 {
                     // After a blocking cell, the remaining iterations do nothing.
                     if (explodeFlag)
@@ -83,12 +83,12 @@ namespace Nyaron
             if (distanceOfX < distanceOfZ)
             {
                 double lengthZ = 45 * Math.Sin(launchAngle);
-                int lengthY = (int)lengthZ;
-                if (distanceOfX == 0) lengthY = 45;
+                int length = (int)lengthZ;
+                if (distanceOfX == 0) length = 45;
                 int initialNum = 3;
                 int x = 0, xCheck = (initialNum - 1) * distanceOfX + distanceOfZ / 2;
                 bool explodeFlag = true;
-                for (int z = initialNum; z < lengthY; z++)
+                for (int z = initialNum; z < length; z++)
                 {
                     if (explodeFlag)
                     {
@@ -181,10 +181,10 @@ namespace Nyaron
         /// </summary>
         public override void Tick()
         {
-            if (flag)
+            if (beamPending)
             {
                 GenExplodeBeam();
-                flag = false;
+                beamPending = false;
             }
         }
     }

@@ -32,7 +32,7 @@ namespace Nyaron
                 if (pawnInTargetCells != null)
                 {
 
-                    List<Pawn> pawnsLike = new List<Pawn>();
+                    List<Pawn> candidates = new List<Pawn>();
                     for (int i = 0; i < 8; i++) 
                     {
                         IntVec3 cellNear = target.Cell + GenAdj.AdjacentCells[i];
@@ -41,7 +41,7 @@ namespace Nyaron
                         // as different from a caster that has one.
                         if (pawn != null && pawn.Faction != this.caster.Faction)
                         {
-                            pawnsLike.Add(pawn);
+                            candidates.Add(pawn);
                         }
                     }
 
@@ -51,10 +51,10 @@ namespace Nyaron
                     // candidates, there are fewer strikes.
                     for (int w = 0; w < 2; w++)
                     {
-                        if (pawnsLike.Count > 0)
+                        if (candidates.Count > 0)
                         {
-                            int strikeIndex = Rand.Range(0, pawnsLike.Count);
-                            Pawn strikeAssistPawn = pawnsLike[strikeIndex];
+                            int strikeIndex = Rand.Range(0, candidates.Count);
+                            Pawn strikeAssistPawn = candidates[strikeIndex];
 
                             Thing thunderCloudCenter = ThingMaker.MakeThing(NyaronDefof.ThunderStrike);
                             GenSpawn.Spawn(thunderCloudCenter, strikeAssistPawn.Position, strikeAssistPawn.Map);
@@ -63,7 +63,7 @@ namespace Nyaron
 
                             SoundDefOf.Thunder_OnMap.PlayOneShot(new TargetInfo(strikeAssistPawn.Position, strikeAssistPawn.Map));
                             strikeAssistPawn.TakeDamage(dinfo);
-                            pawnsLike.RemoveAt(strikeIndex);
+                            candidates.RemoveAt(strikeIndex);
                         }
                     }
                 }
