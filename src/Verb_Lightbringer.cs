@@ -20,9 +20,6 @@ namespace Nyaron
         {
             DamageWorker.DamageResult result = new DamageWorker.DamageResult();
             DamageInfo dinfo = new DamageInfo(this.verbProps.meleeDamageDef, this.tool.power, 0f, -1f, this.CasterPawn, null, null, DamageInfo.SourceCategory.ThingOrUnknown, null);
-            // A first figure, capped at the target's hit points; the main hit's own result below
-            // replaces it. Lightning damage is not counted.
-            result.totalDamageDealt = Mathf.Min(target.Thing.HitPoints, dinfo.Amount);
 
 
             if (this.CasterPawn.def.defName == "Alien_Nyaron")
@@ -69,7 +66,8 @@ namespace Nyaron
                 }
             }
 
-            // The main target is hit last, with the same damage info as the lightning.
+            // The main target is hit last, with the same damage info as the lightning; its own
+            // result is returned, lightning damage not counted.
             result = target.Thing.TakeDamage(dinfo);
             return result;
         }
